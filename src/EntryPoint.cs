@@ -2,7 +2,6 @@ using Awesome.Iiko.ViewSession;
 using Plugin.Extensions;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
-using Resto.Front.Api.Attributes.JetBrains;
 using Serilog;
 using System;
 using System.Collections.Generic;

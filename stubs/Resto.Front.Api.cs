@@ -61,10 +61,3 @@ namespace Resto.Front.Api.Attributes
 		public int ModuleId { get; }
 	}
 }
-
-namespace Resto.Front.Api.Attributes.JetBrains
-{
-	public sealed class UsedImplicitlyAttribute : Attribute
-	{
-	}
-}

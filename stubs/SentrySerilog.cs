@@ -1,7 +1,6 @@
 // Replacement for the Sentry.Serilog package, which the registry here does not serve: a Serilog sink
 // that hands breadcrumbs and events on to the Sentry SDK.
 using System;
-using Sentry;
 using Sentry.Serilog;
 using Serilog.Configuration;
 using Serilog.Core;
